@@ -1,0 +1,513 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Xml;
+using MatrixConnLib;
+using Newtonsoft.Json;
+
+internal unsafe partial class Module1
+{
+    internal static bool IsMatrixConnected()
+    {
+        return MatrixConnection.Instance.GetConnected();
+    }
+
+    internal static bool IsMatrixOffline()
+    {
+        return MatrixConnection.Instance.GetOffline();
+    }
+
+    internal static double GetDoubleValue(XmlNode nodeValue)
+    {
+        // A missing node yields 0, which cannot be told apart from a node whose value is 0.
+        double value = 0d;
+        if (nodeValue != null)
+        {
+            // XmlConvert reads the text in the invariant XML number format, so "1.5" parses
+            // whatever the machine culture is; text that is not a number throws instead of giving
+            // 0.
+            value = XmlConvert.ToDouble(nodeValue.InnerText.ToString());
+        }
+        return value;
+    }
+
+    internal static int ObjectToInt(object value, int lDefault)
+    {
+        int result = lDefault;
+        if (value != null)
+        {
+            string text = value.ToString();
+            // A null value or one whose text is empty gives the default; text that is not a whole
+            // number makes Convert.ToInt32 throw.
+            if (!string.IsNullOrEmpty(text))
+            {
+                result = Convert.ToInt32(text);
+            }
+        }
+        return result;
+    }
+
+    internal static bool IsValidCustomerDetail(CCustomerDetail.enumCustomerDetail Detail)
+    {
+        // The uint cast makes a negative enum value wrap to a large number, so a single test keeps
+        // only 0 to 10.
+        return (uint)Detail <= 10u;
+    }
+
+    private static ATL.au* GetCustomerDetailElement(CCustomerDetail* details, int index)
+    {
+        // The element address is the 32-bit pointer at offset 4 plus four bytes per index, so this
+        // layout assumes 4-byte pointers; index 3 lands 12 bytes past the start of the array.
+        return (ATL.au*)(nint)(*(int*)((byte*)details + 4) + index * 4);
+    }
+
+    private static int GetCustomerDetailCount(CCustomerDetail* details)
+    {
+        // The element count is read from offset 8, just after the array pointer at offset 4.
+        return *(int*)((byte*)details + 8);
+    }
+
+    internal static bool GetCustomerDetail(CCustomerDetail* details, CCustomerDetail.enumCustomerDetail Detail, ATL.au* sDetailOut)
+    {
+        bool found = false;
+        if (IsValidCustomerDetail(Detail))
+        {
+            int index = (short)Detail;
+            // A value that passes the 0 to 10 check but is not below the stored count raises an
+            // invalid-argument exception instead of returning false; a value outside 0 to 10 just
+            // returns false.
+            if (index >= 0 && index < GetCustomerDetailCount(details))
+            {
+                AssignCString(sDetailOut, GetCustomerDetailElement(details, index));
+                found = true;
+            }
+            else
+            {
+                AfxThrowInvalidArgException();
+            }
+        }
+        return found;
+    }
+
+    internal static bool GetCustomerDetail(CCustomerDetail* details, short iIndex0Based, ATL.au* sDetailOut)
+    {
+        bool found = false;
+        // The same 0 to 10 range as the enum overload, checked by hand because a short can be
+        // negative.
+        if (iIndex0Based >= 0 && iIndex0Based <= 10)
+        {
+            int index = iIndex0Based;
+            if (index < GetCustomerDetailCount(details))
+            {
+                AssignCString(sDetailOut, GetCustomerDetailElement(details, index));
+                found = true;
+            }
+            else
+            {
+                AfxThrowInvalidArgException();
+            }
+        }
+        return found;
+    }
+
+    internal static bool SetCustomerDetail(CCustomerDetail* details, CCustomerDetail.enumCustomerDetail Detail, ATL.au* sDetail)
+    {
+        bool stored = false;
+        if (IsValidCustomerDetail(Detail))
+        {
+            int index = (short)Detail;
+            if (index >= 0 && index < GetCustomerDetailCount(details))
+            {
+                AssignCString(GetCustomerDetailElement(details, index), sDetail);
+                stored = true;
+            }
+            else
+            {
+                AfxThrowInvalidArgException();
+            }
+        }
+        return stored;
+    }
+
+    internal static bool SetCustomerDetail(CCustomerDetail* details, short iIndex0Based, ATL.au* sDetail)
+    {
+        bool stored = false;
+        if (iIndex0Based >= 0 && iIndex0Based <= 10)
+        {
+            int index = iIndex0Based;
+            if (index < GetCustomerDetailCount(details))
+            {
+                AssignCString(GetCustomerDetailElement(details, index), sDetail);
+                stored = true;
+            }
+            else
+            {
+                AfxThrowInvalidArgException();
+            }
+        }
+        return stored;
+    }
+
+    internal static int GetAccessLevel(CCheckLicense* license)
+    {
+        byte* data = (byte*)license;
+        // Restricted means byte 49 is set and byte 50 is clear; with byte 48 set the result is
+        // 9401 or 9500, and with it clear 7101 or 7999.
+        bool restricted = data[49] != 0 && data[50] == 0;
+        if (data[48] != 0)
+        {
+            return restricted ? 9401 : 9500;
+        }
+        return restricted ? 7101 : 7999;
+    }
+
+    internal static int CLGetAccessLevel()
+    {
+        return GetAccessLevel(GetLicenseCheck(false));
+    }
+
+    internal static bool CLGetUKLicense()
+    {
+        // The UK and SA checks read the same byte at offset 48, so exactly one of them is true for
+        // any licence.
+        return *((byte*)GetLicenseCheck(false) + 48) == 0;
+    }
+
+    internal static bool CLGetSALicense()
+    {
+        return *((byte*)GetLicenseCheck(false) + 48) != 0;
+    }
+
+    internal static bool CLGetLicensed()
+    {
+        // Licensed only when the int at offset 4 is zero; any other value counts as unlicensed.
+        return *(int*)((byte*)GetLicenseCheck(false) + 4) == 0;
+    }
+
+    internal static short GetTrussmarkVertPos(CCassetteViewSettings* settings)
+    {
+        return *(short*)((byte*)settings + 6);
+    }
+
+    internal static void SetTrussmarkVertPos(CCassetteViewSettings* settings, short nTrussmarkPos)
+    {
+        *(short*)((byte*)settings + 6) = nTrussmarkPos;
+    }
+
+    internal static short GetTrussmarkHorizPos(CCassetteViewSettings* settings)
+    {
+        return *(short*)((byte*)settings + 8);
+    }
+
+    internal static void SetTrussmarkHorizPos(CCassetteViewSettings* settings, short nTrussmarkPos)
+    {
+        *(short*)((byte*)settings + 8) = nTrussmarkPos;
+    }
+
+    internal static bool GetOADimension(CCassetteViewSettings* settings)
+    {
+        return *((byte*)settings + 10) != 0;
+    }
+
+    internal static void SetOADimension(CCassetteViewSettings* settings, bool bOADimension)
+    {
+        *(bool*)((byte*)settings + 10) = bOADimension;
+    }
+
+    internal static bool GetDiagonalDimension(CCassetteViewSettings* settings)
+    {
+        return *((byte*)settings + 11) != 0;
+    }
+
+    internal static void SetDiagonalDimension(CCassetteViewSettings* settings, bool bDiagonalDimension)
+    {
+        *(bool*)((byte*)settings + 11) = bDiagonalDimension;
+    }
+
+    internal static bool GetShowComponentDim(CCassetteViewSettings* settings)
+    {
+        return *((byte*)settings + 12) != 0;
+    }
+
+    internal static void SetShowComponentDim(CCassetteViewSettings* settings, bool bShowComponentDim)
+    {
+        *(bool*)((byte*)settings + 12) = bShowComponentDim;
+    }
+
+    internal static bool GetGroupSameLengthCompDims(CCassetteViewSettings* settings)
+    {
+        return *((byte*)settings + 13) != 0;
+    }
+
+    internal static void SetGroupSameLengthCompDims(CCassetteViewSettings* settings, bool bGroupSameLengthCompDims)
+    {
+        *(bool*)((byte*)settings + 13) = bGroupSameLengthCompDims;
+    }
+
+    internal static bool GetCompDimsProgressive(CCassetteViewSettings* settings)
+    {
+        return *((byte*)settings + 14) != 0;
+    }
+
+    internal static void SetCompDimsProgressive(CCassetteViewSettings* settings, bool bCompDimsProgressive)
+    {
+        *(bool*)((byte*)settings + 14) = bCompDimsProgressive;
+    }
+
+    internal static bool GetShowViewMark(CCassetteViewSettings* settings)
+    {
+        return *((byte*)settings + 15) != 0;
+    }
+
+    internal static void SetShowViewMark(CCassetteViewSettings* settings, bool bShowViewMark)
+    {
+        *(bool*)((byte*)settings + 15) = bShowViewMark;
+    }
+
+    internal static bool GetLock(CCassetteViewSettings* settings)
+    {
+        return *((byte*)settings + 16) != 0;
+    }
+
+    internal static void SetLock(CCassetteViewSettings* settings, bool bLock)
+    {
+        *(bool*)((byte*)settings + 16) = bLock;
+    }
+
+    internal static bool GetShowLengthDim(CProfileViewSettings* settings)
+    {
+        return *((byte*)settings + 5) != 0;
+    }
+
+    internal static void SetShowLengthDim(CProfileViewSettings* settings, bool bShowLengthDim)
+    {
+        *(bool*)((byte*)settings + 5) = bShowLengthDim;
+    }
+
+    internal static bool GetShowWidthDim(CProfileViewSettings* settings)
+    {
+        return *((byte*)settings + 4) != 0;
+    }
+
+    internal static void SetShowWidthDim(CProfileViewSettings* settings, bool bShowWidthDim)
+    {
+        *(bool*)((byte*)settings + 4) = bShowWidthDim;
+    }
+
+    internal static bool GetShowJoists(CProfileViewSettings* settings)
+    {
+        return *((byte*)settings + 6) != 0;
+    }
+
+    internal static void SetShowJoists(CProfileViewSettings* settings, bool bShowJoists)
+    {
+        *(bool*)((byte*)settings + 6) = bShowJoists;
+    }
+
+    internal static bool GetShowRimBoards(CProfileViewSettings* settings)
+    {
+        return *((byte*)settings + 7) != 0;
+    }
+
+    internal static void SetShowRimBoards(CProfileViewSettings* settings, bool bShowRimBoards)
+    {
+        *(bool*)((byte*)settings + 7) = bShowRimBoards;
+    }
+
+    internal static bool GetLock(CProfileViewSettings* settings)
+    {
+        return *((byte*)settings + 8) != 0;
+    }
+
+    internal static void SetLock(CProfileViewSettings* settings, bool bLock)
+    {
+        *(bool*)((byte*)settings + 8) = bLock;
+    }
+
+    internal static bool GetShowSheetDim(CDeckingViewSettings* settings)
+    {
+        return *((byte*)settings + 4) != 0;
+    }
+
+    internal static bool GetShowOverallDim(CDeckingViewSettings* settings)
+    {
+        return *((byte*)settings + 5) != 0;
+    }
+
+    internal static bool GetShowDiagonalDim(CDeckingViewSettings* settings)
+    {
+        return *((byte*)settings + 6) != 0;
+    }
+
+    internal static bool GetShowDeckingList(CDeckingViewSettings* settings)
+    {
+        return *((byte*)settings + 7) != 0;
+    }
+
+    internal static short GetDeckingListType(CDeckingViewSettings* settings)
+    {
+        return *(short*)((byte*)settings + 8);
+    }
+
+    internal static bool GetShowTypeOfDecking(CDeckingViewSettings* settings)
+    {
+        return *((byte*)settings + 10) != 0;
+    }
+
+    internal static void SetShowSheetDim(CDeckingViewSettings* settings, bool bShowSheetDim)
+    {
+        *(bool*)((byte*)settings + 4) = bShowSheetDim;
+    }
+
+    internal static void SetShowOverallDim(CDeckingViewSettings* settings, bool bShowOverallDim)
+    {
+        *(bool*)((byte*)settings + 5) = bShowOverallDim;
+    }
+
+    internal static void SetShowDiagonalDim(CDeckingViewSettings* settings, bool bShowDiagonalDim)
+    {
+        *(bool*)((byte*)settings + 6) = bShowDiagonalDim;
+    }
+
+    internal static void SetShowDeckingList(CDeckingViewSettings* settings, bool bShowDeckingList)
+    {
+        *(bool*)((byte*)settings + 7) = bShowDeckingList;
+    }
+
+    internal static void SetDeckingListType(CDeckingViewSettings* settings, short nDeckingListType)
+    {
+        *(short*)((byte*)settings + 8) = nDeckingListType;
+    }
+
+    internal static void SetShowTypeOfDecking(CDeckingViewSettings* settings, bool bShowTypeOfDecking)
+    {
+        *(bool*)((byte*)settings + 10) = bShowTypeOfDecking;
+    }
+
+    internal static bool GetShowViewMark(CDeckingViewSettings* settings)
+    {
+        return *((byte*)settings + 11) != 0;
+    }
+
+    internal static void SetShowViewMark(CDeckingViewSettings* settings, bool bShowViewMark)
+    {
+        *(bool*)((byte*)settings + 11) = bShowViewMark;
+    }
+
+    internal static bool GetLock(CDeckingViewSettings* settings)
+    {
+        return *((byte*)settings + 12) != 0;
+    }
+
+    internal static void SetLock(CDeckingViewSettings* settings, bool bLock)
+    {
+        *(bool*)((byte*)settings + 12) = bLock;
+    }
+
+    internal static bool GetLock(C3DViewSettings* settings)
+    {
+        return *((byte*)settings + 4) != 0;
+    }
+
+    internal static void SetLock(C3DViewSettings* settings, bool bLock)
+    {
+        *(bool*)((byte*)settings + 4) = bLock;
+    }
+
+    internal static void LoadCassetteViewSettings(CCassetteViewSettings* settings, ATL.au* jsonSettings)
+    {
+        // Only the fields written below come from the JSON; the bytes at offsets 15 and 16 (view
+        // mark and lock) keep their current values.
+        CassetteViewSettings values = JsonConvert.DeserializeObject<CassetteViewSettings>(new string(GetCStringBuffer((ATL.cd*)jsonSettings)));
+        byte* data = (byte*)settings;
+        *(bool*)(data + 4) = values.m_bShowJoistMarks;
+        *(short*)(data + 6) = values.m_nTrussmarkVertPos;
+        *(short*)(data + 8) = values.m_nTrussmarkHorizPos;
+        *(bool*)(data + 10) = values.m_bOADimension;
+        *(bool*)(data + 11) = values.m_bDiagonalDimension;
+        *(bool*)(data + 12) = values.m_bShowComponentDim;
+        *(bool*)(data + 13) = values.m_bGroupSameLengthCompDims;
+        *(bool*)(data + 14) = values.m_bCompDimsProgressive;
+    }
+
+    internal static void LoadProfileViewSettings(CProfileViewSettings* settings, ATL.au* jsonSettings)
+    {
+        // Only width and length come from the JSON; joists, rim boards and lock at offsets 6 to 8
+        // are left as they were.
+        ProfileViewSettings values = JsonConvert.DeserializeObject<ProfileViewSettings>(new string(GetCStringBuffer((ATL.cd*)jsonSettings)));
+        byte* data = (byte*)settings;
+        *(bool*)(data + 4) = values.m_bShowWidthDim;
+        *(bool*)(data + 5) = values.m_bShowLengthDim;
+    }
+
+    internal static void LoadDeckingViewSettings(CDeckingViewSettings* settings, ATL.au* jsonSettings)
+    {
+        // View mark and lock at offsets 11 and 12 are not part of this load and keep their current
+        // values.
+        DeckingViewSettings values = JsonConvert.DeserializeObject<DeckingViewSettings>(new string(GetCStringBuffer((ATL.cd*)jsonSettings)));
+        byte* data = (byte*)settings;
+        *(bool*)(data + 4) = values.m_bShowSheetDim;
+        *(bool*)(data + 5) = values.m_bShowOverallDim;
+        *(bool*)(data + 6) = values.m_bShowDiagonalDim;
+        *(bool*)(data + 7) = values.m_bShowDeckingList;
+        *(short*)(data + 8) = values.m_nDeckingListType;
+        *(bool*)(data + 10) = values.m_bShowTypeOfDecking;
+    }
+
+    internal static void Load3DViewSettings(C3DViewSettings* settings, ATL.au* jsonSettings)
+    {
+        // Only the lock flag at offset 4 is held in this settings block.
+        ThreeDViewSettings values = JsonConvert.DeserializeObject<ThreeDViewSettings>(new string(GetCStringBuffer((ATL.cd*)jsonSettings)));
+        *(bool*)((byte*)settings + 4) = values.m_bLocked;
+    }
+
+    internal static bool CopyDirectory(string sourceDirName, string destDirName, bool copySubDirs, bool overWriteExisting, CProgressBar* progress, bool bPull)
+    {
+        // The same list is passed to both passes, so whatever the first pass gathers is there for
+        // the second; the copy pass runs only when the first pass returns true.
+        List<string> files = new List<string>();
+        // The first pass is called with true and the second with false for the same parameter, so
+        // nothing runs twice in one call; a false from the first pass ends the copy with false.
+        if (DirectoryCopy(sourceDirName, destDirName, copySubDirs, overWriteExisting, progress, true, files, bPull))
+        {
+            return DirectoryCopy(sourceDirName, destDirName, copySubDirs, overWriteExisting, progress, false, files, bPull);
+        }
+        return false;
+    }
+
+    internal static void DeleteSourceDirectory(string sourceFileName, bool bIncludeSubFolders)
+    {
+        // Only the folder part of the given path is used, so a file path names its own folder;
+        // bIncludeSubFolders is never read, and the delete below is always recursive.
+        string directoryName = Path.GetDirectoryName(sourceFileName);
+        DirectoryInfo directory = new DirectoryInfo(directoryName);
+        if (!directory.Exists)
+        {
+            throw new DirectoryNotFoundException(string.Concat("Source directory does not exist or could not be found: ", directoryName));
+        }
+        // Passing true removes every file and subfolder; without it Delete throws on a folder that
+        // is not empty.
+        directory.Delete(true);
+    }
+
+    internal static int CountFiles(DirectoryInfo dir)
+    {
+        // Only files are counted, not folders, and every subfolder at any depth is included; an
+        // empty tree gives 0.
+        int count = dir.GetFiles().Length;
+        DirectoryInfo[] subDirectories = dir.GetDirectories();
+        for (int i = 0; i < subDirectories.Length; i++)
+        {
+            count = CountFiles(subDirectories[i]) + count;
+        }
+        return count;
+    }
+
+    internal static Guid ToGuid(_GUID* guid)
+    {
+        byte* data = (byte*)guid;
+        // The first sixteen bytes are read as the Guid fields in order: a 4-byte value, two 2-byte
+        // values, then eight single bytes, all in machine byte order.
+        return new Guid(*(uint*)data, *(ushort*)(data + 4), *(ushort*)(data + 6), data[8], data[9], data[10], data[11], data[12], data[13], data[14], data[15]);
+    }
+}

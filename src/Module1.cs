@@ -56,15 +56,15 @@ internal unsafe partial class Module1
 
     private static ATL.au* GetCustomerDetailElement(CCustomerDetail* details, int index)
     {
-        // The element address is the 32-bit pointer at offset 4 plus four bytes per index, so this
-        // layout assumes 4-byte pointers; index 3 lands 12 bytes past the start of the array.
-        return (ATL.au*)(nint)(*(int*)((byte*)details + 4) + index * 4);
+        // The element address is the array pointer after the pointer-size header slot, plus one
+        // CString per index; index 3 lands three CStrings past the start of the array.
+        return *(ATL.au**)((byte*)details + sizeof(nint)) + index;
     }
 
     private static int GetCustomerDetailCount(CCustomerDetail* details)
     {
-        // The element count is read from offset 8, just after the array pointer at offset 4.
-        return *(int*)((byte*)details + 8);
+        // The element count is read just after the array pointer.
+        return *(int*)((byte*)details + 2 * sizeof(nint));
     }
 
     internal static bool GetCustomerDetail(CCustomerDetail* details, CCustomerDetail.enumCustomerDetail Detail, ATL.au* sDetailOut)
@@ -473,6 +473,50 @@ internal unsafe partial class Module1
             return DirectoryCopy(sourceDirName, destDirName, copySubDirs, overWriteExisting, progress, false, files, bPull);
         }
         return false;
+    }
+
+    private static bool DirectoryCopy(string sourceDirName, string destDirName, bool copySubDirs, bool overWriteExisting, CProgressBar* progress, bool bCheckOnly, List<string> files, bool bPull)
+    {
+        DirectoryInfo directory = new DirectoryInfo(sourceDirName);
+        if (!directory.Exists)
+        {
+            throw new DirectoryNotFoundException(string.Concat("Source directory does not exist or could not be found: ", sourceDirName));
+        }
+        if (bCheckOnly)
+        {
+            // The check pass copies nothing: it lists every file to copy and sets the progress
+            // range to their number; a file that would land on an existing one without leave to
+            // overwrite stops the whole copy.
+            SearchOption depth = copySubDirs ? SearchOption.AllDirectories : SearchOption.TopDirectoryOnly;
+            FileInfo[] sourceFiles = directory.GetFiles("*", depth);
+            for (int i = 0; i < sourceFiles.Length; i++)
+            {
+                if (!overWriteExisting && File.Exists(Path.Combine(destDirName, Path.GetRelativePath(sourceDirName, sourceFiles[i].FullName))))
+                {
+                    return false;
+                }
+                files.Add(sourceFiles[i].FullName);
+            }
+            progress->m_nRange = files.Count;
+            return true;
+        }
+        // The copy pass makes the destination folders, then copies the listed files, one progress
+        // step each.
+        Directory.CreateDirectory(destDirName);
+        if (copySubDirs)
+        {
+            DirectoryInfo[] subDirectories = directory.GetDirectories("*", SearchOption.AllDirectories);
+            for (int i = 0; i < subDirectories.Length; i++)
+            {
+                Directory.CreateDirectory(Path.Combine(destDirName, Path.GetRelativePath(sourceDirName, subDirectories[i].FullName)));
+            }
+        }
+        for (int i = 0; i < files.Count; i++)
+        {
+            File.Copy(files[i], Path.Combine(destDirName, Path.GetRelativePath(sourceDirName, files[i])), overWriteExisting);
+            progress->m_nPos++;
+        }
+        return true;
     }
 
     internal static void DeleteSourceDirectory(string sourceFileName, bool bIncludeSubFolders)

@@ -521,17 +521,29 @@ internal unsafe partial class Module1
 
     internal static void DeleteSourceDirectory(string sourceFileName, bool bIncludeSubFolders)
     {
-        // Only the folder part of the given path is used, so a file path names its own folder;
-        // bIncludeSubFolders is never read, and the delete below is always recursive.
+        // Only the folder part of the given path is used, so a file path names its own folder.
         string directoryName = Path.GetDirectoryName(sourceFileName);
         DirectoryInfo directory = new DirectoryInfo(directoryName);
         if (!directory.Exists)
         {
             throw new DirectoryNotFoundException(string.Concat("Source directory does not exist or could not be found: ", directoryName));
         }
-        // Passing true removes every file and subfolder; without it Delete throws on a folder that
-        // is not empty.
-        directory.Delete(true);
+        // With bIncludeSubFolders every file and subfolder goes; without it only the folder's own
+        // files go, its subfolders are kept, and the folder itself goes once nothing is left in it.
+        if (bIncludeSubFolders)
+        {
+            directory.Delete(true);
+            return;
+        }
+        FileInfo[] files = directory.GetFiles();
+        for (int i = 0; i < files.Length; i++)
+        {
+            files[i].Delete();
+        }
+        if (directory.GetDirectories().Length == 0)
+        {
+            directory.Delete(false);
+        }
     }
 
     internal static int CountFiles(DirectoryInfo dir)

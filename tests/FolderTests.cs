@@ -60,6 +60,11 @@ public unsafe class FolderTests
     {
         string root = MakeTree();
         Module1.DeleteSourceDirectory(Path.Combine(root, "a.txt"), false);
+        Assert.Empty(Directory.GetFiles(root));
+        Assert.Equal("c", File.ReadAllText(Path.Combine(root, "sub", "c.txt")));
+        Module1.DeleteSourceDirectory(Path.Combine(root, "sub", "c.txt"), false);
+        Assert.False(Directory.Exists(Path.Combine(root, "sub")));
+        Module1.DeleteSourceDirectory(Path.Combine(root, "a.txt"), true);
         Assert.False(Directory.Exists(root));
         Assert.Throws<DirectoryNotFoundException>(() => Module1.DeleteSourceDirectory(Path.Combine(root, "a.txt"), true));
     }

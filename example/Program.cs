@@ -7,9 +7,9 @@ using System.Runtime.InteropServices;
 internal static unsafe class Program
 {
     // A CString holding text, in the memory the CString stand-in uses.
-    private static ATL.au* MakeCString(string text)
+    private static ATL.CStringT* MakeCString(string text)
     {
-        ATL.au* str = (ATL.au*)NativeMemory.AllocZeroed((nuint)sizeof(ATL.au));
+        ATL.CStringT* str = (ATL.CStringT*)NativeMemory.AllocZeroed((nuint)sizeof(ATL.CStringT));
         str->m_str.m_pszData = (char*)Marshal.StringToHGlobalUni(text);
         return str;
     }
@@ -20,15 +20,15 @@ internal static unsafe class Program
         Console.WriteLine("Licence: licensed {0}, access level {1}, UK {2}, SA {3}", Module1.CLGetLicensed(), Module1.CLGetAccessLevel(), Module1.CLGetUKLicense(), Module1.CLGetSALicense());
 
         CCustomerDetail details = default;
-        details.m_pData = (ATL.au*)NativeMemory.AllocZeroed((nuint)(11 * sizeof(ATL.au)));
+        details.m_pData = (ATL.CStringT*)NativeMemory.AllocZeroed((nuint)(11 * sizeof(ATL.CStringT)));
         details.m_nSize = 11;
         Module1.SetCustomerDetail(&details, (CCustomerDetail.enumCustomerDetail)0, MakeCString("Smith"));
         Module1.SetCustomerDetail(&details, (CCustomerDetail.enumCustomerDetail)1, MakeCString("Leeds"));
-        ATL.au* detail = MakeCString("");
+        ATL.CStringT* detail = MakeCString("");
         for (short i = 0; i < 2; i++)
         {
             Module1.GetCustomerDetail(&details, i, detail);
-            Console.WriteLine("Customer detail {0}: {1}", i, new string(Module1.GetCStringBuffer((ATL.cd*)detail)));
+            Console.WriteLine("Customer detail {0}: {1}", i, new string(Module1.GetCStringBuffer((ATL.CSimpleStringT*)detail)));
         }
 
         CCassetteViewSettings cassette = default;

@@ -10,6 +10,6 @@ internal unsafe struct CCustomerDetail
     }
 
     private void* m_pHeader;
-    internal ATL.au* m_pData;
+    internal ATL.CStringT* m_pData;
     internal int m_nSize;
 }

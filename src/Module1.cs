@@ -54,11 +54,11 @@ internal unsafe partial class Module1
         return (uint)Detail <= 10u;
     }
 
-    private static ATL.au* GetCustomerDetailElement(CCustomerDetail* details, int index)
+    private static ATL.CStringT* GetCustomerDetailElement(CCustomerDetail* details, int index)
     {
         // The element address is the array pointer after the pointer-size header slot, plus one
         // CString per index; index 3 lands three CStrings past the start of the array.
-        return *(ATL.au**)((byte*)details + sizeof(nint)) + index;
+        return *(ATL.CStringT**)((byte*)details + sizeof(nint)) + index;
     }
 
     private static int GetCustomerDetailCount(CCustomerDetail* details)
@@ -67,7 +67,7 @@ internal unsafe partial class Module1
         return *(int*)((byte*)details + 2 * sizeof(nint));
     }
 
-    internal static bool GetCustomerDetail(CCustomerDetail* details, CCustomerDetail.enumCustomerDetail Detail, ATL.au* sDetailOut)
+    internal static bool GetCustomerDetail(CCustomerDetail* details, CCustomerDetail.enumCustomerDetail Detail, ATL.CStringT* sDetailOut)
     {
         bool found = false;
         if (IsValidCustomerDetail(Detail))
@@ -89,7 +89,7 @@ internal unsafe partial class Module1
         return found;
     }
 
-    internal static bool GetCustomerDetail(CCustomerDetail* details, short iIndex0Based, ATL.au* sDetailOut)
+    internal static bool GetCustomerDetail(CCustomerDetail* details, short iIndex0Based, ATL.CStringT* sDetailOut)
     {
         bool found = false;
         // The same 0 to 10 range as the enum overload, checked by hand because a short can be
@@ -110,7 +110,7 @@ internal unsafe partial class Module1
         return found;
     }
 
-    internal static bool SetCustomerDetail(CCustomerDetail* details, CCustomerDetail.enumCustomerDetail Detail, ATL.au* sDetail)
+    internal static bool SetCustomerDetail(CCustomerDetail* details, CCustomerDetail.enumCustomerDetail Detail, ATL.CStringT* sDetail)
     {
         bool stored = false;
         if (IsValidCustomerDetail(Detail))
@@ -129,7 +129,7 @@ internal unsafe partial class Module1
         return stored;
     }
 
-    internal static bool SetCustomerDetail(CCustomerDetail* details, short iIndex0Based, ATL.au* sDetail)
+    internal static bool SetCustomerDetail(CCustomerDetail* details, short iIndex0Based, ATL.CStringT* sDetail)
     {
         bool stored = false;
         if (iIndex0Based >= 0 && iIndex0Based <= 10)
@@ -414,11 +414,11 @@ internal unsafe partial class Module1
         *(bool*)((byte*)settings + 4) = bLock;
     }
 
-    internal static void LoadCassetteViewSettings(CCassetteViewSettings* settings, ATL.au* jsonSettings)
+    internal static void LoadCassetteViewSettings(CCassetteViewSettings* settings, ATL.CStringT* jsonSettings)
     {
         // Only the fields written below come from the JSON; the bytes at offsets 15 and 16 (view
         // mark and lock) keep their current values.
-        CassetteViewSettings values = JsonConvert.DeserializeObject<CassetteViewSettings>(new string(GetCStringBuffer((ATL.cd*)jsonSettings)));
+        CassetteViewSettings values = JsonConvert.DeserializeObject<CassetteViewSettings>(new string(GetCStringBuffer((ATL.CSimpleStringT*)jsonSettings)));
         byte* data = (byte*)settings;
         *(bool*)(data + 4) = values.m_bShowJoistMarks;
         *(short*)(data + 6) = values.m_nTrussmarkVertPos;
@@ -430,21 +430,21 @@ internal unsafe partial class Module1
         *(bool*)(data + 14) = values.m_bCompDimsProgressive;
     }
 
-    internal static void LoadProfileViewSettings(CProfileViewSettings* settings, ATL.au* jsonSettings)
+    internal static void LoadProfileViewSettings(CProfileViewSettings* settings, ATL.CStringT* jsonSettings)
     {
         // Only width and length come from the JSON; joists, rim boards and lock at offsets 6 to 8
         // are left as they were.
-        ProfileViewSettings values = JsonConvert.DeserializeObject<ProfileViewSettings>(new string(GetCStringBuffer((ATL.cd*)jsonSettings)));
+        ProfileViewSettings values = JsonConvert.DeserializeObject<ProfileViewSettings>(new string(GetCStringBuffer((ATL.CSimpleStringT*)jsonSettings)));
         byte* data = (byte*)settings;
         *(bool*)(data + 4) = values.m_bShowWidthDim;
         *(bool*)(data + 5) = values.m_bShowLengthDim;
     }
 
-    internal static void LoadDeckingViewSettings(CDeckingViewSettings* settings, ATL.au* jsonSettings)
+    internal static void LoadDeckingViewSettings(CDeckingViewSettings* settings, ATL.CStringT* jsonSettings)
     {
         // View mark and lock at offsets 11 and 12 are not part of this load and keep their current
         // values.
-        DeckingViewSettings values = JsonConvert.DeserializeObject<DeckingViewSettings>(new string(GetCStringBuffer((ATL.cd*)jsonSettings)));
+        DeckingViewSettings values = JsonConvert.DeserializeObject<DeckingViewSettings>(new string(GetCStringBuffer((ATL.CSimpleStringT*)jsonSettings)));
         byte* data = (byte*)settings;
         *(bool*)(data + 4) = values.m_bShowSheetDim;
         *(bool*)(data + 5) = values.m_bShowOverallDim;
@@ -454,10 +454,10 @@ internal unsafe partial class Module1
         *(bool*)(data + 10) = values.m_bShowTypeOfDecking;
     }
 
-    internal static void Load3DViewSettings(C3DViewSettings* settings, ATL.au* jsonSettings)
+    internal static void Load3DViewSettings(C3DViewSettings* settings, ATL.CStringT* jsonSettings)
     {
         // Only the lock flag at offset 4 is held in this settings block.
-        ThreeDViewSettings values = JsonConvert.DeserializeObject<ThreeDViewSettings>(new string(GetCStringBuffer((ATL.cd*)jsonSettings)));
+        ThreeDViewSettings values = JsonConvert.DeserializeObject<ThreeDViewSettings>(new string(GetCStringBuffer((ATL.CSimpleStringT*)jsonSettings)));
         *(bool*)((byte*)settings + 4) = values.m_bLocked;
     }
 

@@ -8,29 +8,29 @@ using System.Runtime.InteropServices;
 namespace ATL
 {
     // CSimpleStringT: the pointer to the text.
-    internal unsafe struct cd
+    internal unsafe struct CSimpleStringT
     {
         internal char* m_pszData;
     }
 
     // CStringT: derived from CSimpleStringT, so its text pointer is its first field.
-    internal struct au
+    internal struct CStringT
     {
-        internal cd m_str;
+        internal CSimpleStringT m_str;
     }
 }
 
 internal unsafe partial class Module1
 {
     // CString's =: dest gets its own copy of source's text, and its old text is freed.
-    internal static void AssignCString(ATL.au* dest, ATL.au* source)
+    internal static void AssignCString(ATL.CStringT* dest, ATL.CStringT* source)
     {
-        char* text = (char*)Marshal.StringToHGlobalUni(new string(GetCStringBuffer((ATL.cd*)source)));
+        char* text = (char*)Marshal.StringToHGlobalUni(new string(GetCStringBuffer((ATL.CSimpleStringT*)source)));
         Marshal.FreeHGlobal((IntPtr)dest->m_str.m_pszData);
         dest->m_str.m_pszData = text;
     }
 
-    internal static char* GetCStringBuffer(ATL.cd* str)
+    internal static char* GetCStringBuffer(ATL.CSimpleStringT* str)
     {
         return str->m_pszData;
     }

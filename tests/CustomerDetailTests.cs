@@ -8,7 +8,7 @@ public unsafe class CustomerDetailTests
     private static CCustomerDetail* MakeDetails(int count)
     {
         CCustomerDetail* details = (CCustomerDetail*)NativeMemory.AllocZeroed((nuint)sizeof(CCustomerDetail));
-        details->m_pData = (ATL.au*)NativeMemory.AllocZeroed((nuint)(count * sizeof(ATL.au)));
+        details->m_pData = (ATL.CStringT*)NativeMemory.AllocZeroed((nuint)(count * sizeof(ATL.CStringT)));
         details->m_nSize = count;
         return details;
     }
@@ -20,7 +20,7 @@ public unsafe class CustomerDetailTests
         Assert.True(Module1.SetCustomerDetail(details, (CCustomerDetail.enumCustomerDetail)0, CStrings.Make("Smith")));
         Assert.True(Module1.SetCustomerDetail(details, (CCustomerDetail.enumCustomerDetail)10, CStrings.Make("Leeds")));
         Assert.True(Module1.SetCustomerDetail(details, (short)5, CStrings.Make("0113")));
-        ATL.au* read = CStrings.Make("");
+        ATL.CStringT* read = CStrings.Make("");
         Assert.True(Module1.GetCustomerDetail(details, (short)0, read));
         Assert.Equal("Smith", CStrings.Text(read));
         Assert.True(Module1.GetCustomerDetail(details, (short)10, read));
@@ -41,7 +41,7 @@ public unsafe class CustomerDetailTests
     public void DetailsOutsideTheRangeGiveFalseAndPastTheCountThrow()
     {
         CCustomerDetail* details = MakeDetails(3);
-        ATL.au* text = CStrings.Make("x");
+        ATL.CStringT* text = CStrings.Make("x");
         Assert.False(Module1.GetCustomerDetail(details, (short)11, text));
         Assert.False(Module1.SetCustomerDetail(details, (short)11, text));
         Assert.False(Module1.GetCustomerDetail(details, (CCustomerDetail.enumCustomerDetail)(-1), text));

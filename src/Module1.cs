@@ -26,7 +26,7 @@ internal unsafe partial class Module1
             // XmlConvert reads the text in the invariant XML number format, so "1.5" parses
             // whatever the machine culture is; text that is not a number throws instead of giving
             // 0.
-            value = XmlConvert.ToDouble(nodeValue.InnerText.ToString());
+            value = XmlConvert.ToDouble(nodeValue.InnerText);
         }
         return value;
     }
@@ -96,10 +96,9 @@ internal unsafe partial class Module1
         // negative.
         if (iIndex0Based >= 0 && iIndex0Based <= 10)
         {
-            int index = iIndex0Based;
-            if (index < GetCustomerDetailCount(details))
+            if (iIndex0Based < GetCustomerDetailCount(details))
             {
-                AssignCString(sDetailOut, GetCustomerDetailElement(details, index));
+                AssignCString(sDetailOut, GetCustomerDetailElement(details, iIndex0Based));
                 found = true;
             }
             else
@@ -134,10 +133,9 @@ internal unsafe partial class Module1
         bool stored = false;
         if (iIndex0Based >= 0 && iIndex0Based <= 10)
         {
-            int index = iIndex0Based;
-            if (index < GetCustomerDetailCount(details))
+            if (iIndex0Based < GetCustomerDetailCount(details))
             {
-                AssignCString(GetCustomerDetailElement(details, index), sDetail);
+                AssignCString(GetCustomerDetailElement(details, iIndex0Based), sDetail);
                 stored = true;
             }
             else
@@ -554,7 +552,7 @@ internal unsafe partial class Module1
         DirectoryInfo[] subDirectories = dir.GetDirectories();
         for (int i = 0; i < subDirectories.Length; i++)
         {
-            count = CountFiles(subDirectories[i]) + count;
+            count += CountFiles(subDirectories[i]);
         }
         return count;
     }
